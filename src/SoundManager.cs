@@ -1,0 +1,30 @@
+using System.Collections;
+using UnityEngine;
+
+public class SoundManager : MonoBehaviour
+{
+    public AudioSource bgmSource;
+    public AudioClip[] bgm;
+    public AudioClip[] se;
+    public float fadeTime = 1;
+
+    public IEnumerator GoBGMFade(int id)
+    {
+        yield return BGMFadeOut();
+        bgmSource.clip = bgm[id];
+        bgmSource.volume = 1;
+        bgmSource.Play();
+    }
+
+    public IEnumerator BGMFadeOut()
+    {
+        while (bgmSource.isPlaying && bgmSource.volume > 0)
+        {
+            bgmSource.volume -= Time.deltaTime / fadeTime;
+            yield return null;
+        }
+        bgmSource.Stop();
+    }
+
+    public void GoSound(int id, Vector3 position, bool loop) => AudioSource.PlayClipAtPoint(se[id], position);
+}
