@@ -1,6 +1,5 @@
 // Stand-in for the Spine runtime (Spine, Spine.Unity): only what the game calls. With no skeleton
 // data, every animation lasts one second.
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Spine
@@ -11,17 +10,11 @@ namespace Spine
         public bool IsComplete => Time.time - start >= 1;
     }
 
+    // Nothing is drawn, so a track keeps no state beyond the entry's start time.
     public class AnimationState
     {
-        Dictionary<int, string> tracks = new Dictionary<int, string>();
-
-        public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
-        {
-            tracks[trackIndex] = animationName;
-            return new TrackEntry();
-        }
-
-        public void ClearTrack(int trackIndex) => tracks.Remove(trackIndex);
+        public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop) => new TrackEntry();
+        public void ClearTrack(int trackIndex) { }
     }
 }
 
