@@ -26,5 +26,17 @@ public class SoundManager : MonoBehaviour
         bgmSource.Stop();
     }
 
-    public void GoSound(int id, Vector3 position, bool loop) => AudioSource.PlayClipAtPoint(se[id], position);
+    public void GoSound(int id, Vector3 position, bool loop)
+    {
+        if (!loop)
+        {
+            AudioSource.PlayClipAtPoint(se[id], position);
+            return;
+        }
+        var source = new GameObject(se[id].name).AddComponent<AudioSource>();
+        source.transform.position = position;
+        source.clip = se[id];
+        source.loop = true;
+        source.Play();
+    }
 }

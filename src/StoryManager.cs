@@ -284,7 +284,7 @@ public partial class StoryManager : MonoBehaviour
             yield return Serif("Entking/Entking_00_08_00_t", takumiAnim);
             Facial(takumiAnim, null);
             Anim(takumiAnim, "A_event_cool_idle", true);
-            yield return Serif("Entking/Entking_00_08_00_t", takumiAnim);
+            yield return Serif("Entking/Entking_00_08_01_t", takumiAnim);
         }
         Facial(otokoAnim, "worry2");
         yield return Serif("Entking/Entking_00_08_05", otokoAnim, 1f, 2f);

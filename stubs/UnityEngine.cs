@@ -251,7 +251,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1;
-        public bool isPlaying;
+        public bool isPlaying, loop;
 
         public void Play()
         {

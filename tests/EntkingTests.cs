@@ -25,7 +25,7 @@ public class EntkingTests
         Assert.True(scene.WalkIn());
         Assert.False(scene.mn.uiMN.mainCanvas.activeSelf || scene.mn.gameMN.controlable);
         Assert.True(scene.RunUntil(() => GameManager.eventBattle));
-        Assert.Equal(Lines(Opening + "Keigo=00_07_k Takumi=00_08_00_t Takumi=00_08_00_t Otoko=00_08_05 Otoko=00_14 "
+        Assert.Equal(Lines(Opening + "Keigo=00_07_k Takumi=00_08_00_t Takumi=00_08_01_t Otoko=00_08_05 Otoko=00_14 "
             + "Yona=00_14_05 Giant=00_15_g Entking=00_16_g Otoko=00_17 Keigo=00_18_k Takumi=00_18_t" + Close), Said());
         Assert.True(scene.boss.activated && GameObject.Find("Block_L").activeSelf && GameObject.Find("Block_R").activeSelf);
         Assert.True(scene.mn.gameMN.controlable && scene.mn.uiMN.mainCanvas.activeSelf);
@@ -73,7 +73,7 @@ public class EntkingTests
     [InlineData("", "Keigo=00_07_k Otoko=00_08_05 Takumi=00_09_td Yona=00_10_td Yona=00_12_z Otoko=00_14 Yona=00_14_05 Otoko=00_17 Keigo=00_18_ko")]
     [InlineData("Sub_Keigo=4 Main_Takumi1=1", "Otoko=00_08_05 Takumi=00_09_td Yona=00_10_td Keigo=00_11_kd Reika=00_12_kd Yona=00_12_z "
         + "Reika=00_13_kdl Otoko=00_14 Yona=00_14_05 Otoko=00_17")]
-    [InlineData("Sub_Keigo=5 Sub_Prison=1 Sub_Giant=4", "Takumi=00_08_00_t Takumi=00_08_00_t Otoko=00_08_05 Keigo=00_11_kd Reika=00_12_kdl "
+    [InlineData("Sub_Keigo=5 Sub_Prison=1 Sub_Giant=4", "Takumi=00_08_00_t Takumi=00_08_01_t Otoko=00_08_05 Keigo=00_11_kd Reika=00_12_kdl "
         + "Yona=00_12_z Reika=00_13_kdl Otoko=00_14 Yona=00_14_05 Giant=00_15_gl Entking=00_16_g Otoko=00_17 Takumi=00_18_to")]
     public void CastFollowsQuestProgress(string quests, string cast)
     {
