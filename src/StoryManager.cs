@@ -387,7 +387,7 @@ public partial class StoryManager : MonoBehaviour
         }
 
         yield return mn.cam.CamZoomFocus(pos00 + Vector3.up * 1, -15, 1, 0);
-        if (keigoAlive && takumiAlive != false)
+        if (keigoAlive && takumiAlive)
         {
             yield return Serif("Entking/Entking_00_18_k", keigoAnim);
             yield return Serif("Entking/Entking_00_18_t", takumiAnim);
@@ -403,7 +403,7 @@ public partial class StoryManager : MonoBehaviour
         yield return Serif("Entking/Entking_00_21", reikaAnim);
         yield return Serif("Entking/Entking_00_22", yonaAnim);
 
-        if (keigoAlive && takumiAlive != false)
+        if (keigoAlive && takumiAlive)
         {
             StartCoroutine(MovePosition(keigo, entR.transform.position + new Vector3(0, 0, -0.2f), 4, "A_run", false, false));
             StartCoroutine(MovePosition(takumi, entR.transform.position + new Vector3(0.5f, 0, -0.2f), 4, "A_run", false, false));
@@ -463,7 +463,7 @@ public partial class StoryManager : MonoBehaviour
         entRCommon.nMove.actType = NPCMove.ActType.Chase;
         entRCommon.nMove.territoryRad = 50;
         entRCommon.nMove.searchAngle = 180;
-        if (keigoAlive && takumiAlive != false)
+        if (keigoAlive && takumiAlive)
         {
             entRCommon.nMove.tmpEnemy = keigo;
             entRCommon.invincible = true;
