@@ -24,16 +24,16 @@ public partial class StoryManager : MonoBehaviour
         coll.SetActive(true);
         evC.isTrigger = false;
 
-        var pos00 = eventObj.transform.Find("pos_00").gameObject.transform.position;
-        var pos01 = eventObj.transform.Find("pos_01").gameObject.transform.position;
-        var pos02 = eventObj.transform.Find("pos_02").gameObject.transform.position;
-        var pos03 = eventObj.transform.Find("pos_03").gameObject.transform.position;
-        var pos04 = eventObj.transform.Find("pos_04").gameObject.transform.position;
-        var pos05 = eventObj.transform.Find("pos_05").gameObject.transform.position;
-        var pos06 = eventObj.transform.Find("pos_06").gameObject.transform.position;
-        var pos07 = eventObj.transform.Find("pos_07").gameObject.transform.position;
-        var posEntL = eventObj.transform.Find("ent_L").gameObject.transform.position;
-        var posEntR = eventObj.transform.Find("ent_R").gameObject.transform.position;
+        var pos00 = eventObj.transform.Find("pos_00").position;
+        var pos01 = eventObj.transform.Find("pos_01").position;
+        var pos02 = eventObj.transform.Find("pos_02").position;
+        var pos03 = eventObj.transform.Find("pos_03").position;
+        var pos04 = eventObj.transform.Find("pos_04").position;
+        var pos05 = eventObj.transform.Find("pos_05").position;
+        var pos06 = eventObj.transform.Find("pos_06").position;
+        var pos07 = eventObj.transform.Find("pos_07").position;
+        var posEntL = eventObj.transform.Find("ent_L").position;
+        var posEntR = eventObj.transform.Find("ent_R").position;
 
 
         var player = mn.gameMN.player;
