@@ -116,7 +116,6 @@ public partial class StoryManager : MonoBehaviour
         Rot(keigo, -1);
 
         //レイカ
-        var reika1Qu = QuestProgress("Main_Reika1");
         var reika = Instantiate(mn.npcMN.npcPrefab[5], pos02, Quaternion.identity);
         reika.tag = "Untagged";
         var reikaCommon = reika.GetComponent<CommonStates>();
